@@ -1,0 +1,4 @@
+namespace Quasavel.LannoDex.VenusCommunication
+{
+	public delegate void OnFirmwareCommandSendDelegate(string command, string parameterString);
+}

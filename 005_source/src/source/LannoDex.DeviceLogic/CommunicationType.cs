@@ -1,0 +1,12 @@
+namespace Quasavel.LannoDex.DeviceLogic
+{
+    public enum CommunicationType
+    {
+        Star,
+        Usb,
+        Vov,
+        Vantage,
+        MlPrep,
+        CompactInstrument
+    }
+}

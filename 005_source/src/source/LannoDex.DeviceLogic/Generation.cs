@@ -1,0 +1,9 @@
+namespace Quasavel.LannoDex.DeviceLogic
+{
+    public enum Generation
+    {
+        Unknown,
+        Hhs2G,
+        Hhs3G
+    }
+}

@@ -1,0 +1,10 @@
+namespace Quasavel.LannoDex.DeviceLogic
+{
+    public enum MonitorResult
+    {
+        Ok,
+        HeatingError,
+        ShakingError,
+        HeatingAndShakingError
+    }
+}

@@ -1,0 +1,8 @@
+namespace Quasavel.LannoDex.DeviceLogic
+{
+    public enum PlateLock
+    {
+        Open,
+        Close
+    }
+}

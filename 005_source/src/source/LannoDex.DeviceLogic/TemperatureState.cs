@@ -1,0 +1,10 @@
+namespace Quasavel.LannoDex.DeviceLogic
+{
+    public enum TemperatureState
+    {
+        Ok,
+        OutOfRange,
+        OutOfSecurity,
+        TimeOut
+    }
+}

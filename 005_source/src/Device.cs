@@ -1,4 +1,3 @@
-using Quasavel.LannoDex.DeviceCommunicationSupport.CommunicationInterface;
 using Quasavel.LannoDex.DeviceLogic.EventArgs;
 using Quasavel.LannoDex.DeviceLogic.Exceptions;
 using System;
@@ -109,7 +108,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs3G
         {
             switch (protocolType)
             {
-                case ProtocolType.Vov:
+                case ProtocolType.Xrp:
                     CommunicationType = CommunicationType.Vov;
                     break;
 

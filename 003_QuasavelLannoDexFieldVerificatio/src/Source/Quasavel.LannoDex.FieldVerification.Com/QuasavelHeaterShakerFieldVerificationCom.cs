@@ -81,7 +81,7 @@ namespace Quasavel.LannoDex.FieldVerification.Com
                     var verificationStepNumber = steps.Length;
                     var verificationStepName = currentStatus2.Step.GetDescription();
                     hhsCurrentSteps[devNum] = $"{verificationStepName} ({stepIndex}/{verificationStepNumber})";
-                    hhsCurrentStepsStatus[devNum] = currentStatus2.Status == Status.Finished && currentStatus2.Result == VerificationResult.Passed
+                    hhsCurrentStepsStatus[devNum] = currentStatus2.Status == Status.Done && currentStatus2.Result == VerificationResult.Passed
                         ? "DONE SUCCESSFULLY"
                         : currentStatus2.Status.GetDescription();
                 }
@@ -109,7 +109,7 @@ namespace Quasavel.LannoDex.FieldVerification.Com
             _LogStart();
             lock(_statusLock)
             {
-                _verificationReturnCode = VerificationReturnCode.Aborted;
+                _verificationReturnCode = VerificationReturnCode.AbortedByUser;
                 _fieldVerification.AbortVerification();
             }
             _LogEnd();
@@ -135,7 +135,7 @@ namespace Quasavel.LannoDex.FieldVerification.Com
                 throw new ArgumentException("nodeName value must start with 'T' e.g. T1");
             }
 
-            if(string.IsNullOrEmpty(communicationAddress))
+            if(string.IsNullOrEmpty(communicationAddress) || communicationAddress.StartsWith("B"))
             {
                 deviceNumber = _fieldVerification.AddHhsDevice(
                     communication,
@@ -235,7 +235,7 @@ namespace Quasavel.LannoDex.FieldVerification.Com
         private void VerificationFinished(object sender, VerificationFinishedEventArgs e)
         {
             _fieldVerificationFinished = 1;
-            _verificationReturnCode = VerificationReturnCode.VerificationNotAborted;
+            _verificationReturnCode = VerificationReturnCode.Success;
         }
 
         private void VerificationAborted(object sender, VerificationAbortedEventArgs e)

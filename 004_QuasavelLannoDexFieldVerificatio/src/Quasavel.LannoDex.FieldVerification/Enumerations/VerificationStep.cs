@@ -34,5 +34,9 @@ namespace Quasavel.LannoDex.FieldVerification.Enumerations
         /// <summary>Revert temperature offsets, ...</summary>
         [Description("Clean up")]
         CleanUp,
+
+        /// <summary>No verification step</summary>
+        [Description("None")]
+        None,
     }
 }

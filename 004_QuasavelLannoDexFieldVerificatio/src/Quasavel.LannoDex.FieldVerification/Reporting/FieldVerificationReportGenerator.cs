@@ -3,16 +3,17 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Quasavel.LannoDex.FieldVerification.Data.Report;
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.DocumentObjectModel.Fields;
-using MigraDoc.DocumentObjectModel.Shapes;
-using MigraDoc.DocumentObjectModel.Shapes.Charts;
-using MigraDoc.DocumentObjectModel.Tables;
-using MigraDoc.Rendering;
-using PdfSharp.Drawing;
-using Chart = MigraDoc.DocumentObjectModel.Shapes.Charts.Chart;
-using Row = MigraDoc.DocumentObjectModel.Tables.Row;
-using Table = MigraDoc.DocumentObjectModel.Tables.Table;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.Fields;
+using MigraDocCore.DocumentObjectModel.MigraDoc.DocumentObjectModel.Shapes;
+using MigraDocCore.DocumentObjectModel.Shapes;
+using MigraDocCore.DocumentObjectModel.Shapes.Charts;
+using MigraDocCore.DocumentObjectModel.Tables;
+using MigraDocCore.Rendering;
+using PdfSharpCore.Drawing;
+using Chart = MigraDocCore.DocumentObjectModel.Shapes.Charts.Chart;
+using Row = MigraDocCore.DocumentObjectModel.Tables.Row;
+using Table = MigraDocCore.DocumentObjectModel.Tables.Table;
 
 namespace Quasavel.LannoDex.FieldVerification.Reporting
 {
@@ -756,8 +757,7 @@ namespace Quasavel.LannoDex.FieldVerification.Reporting
 
             const string resourceName = "Quasavel.LannoDex.FieldVerification.Resources.HAM-ROB-Logo_RGB-blue_150.jpg";
             var paragraph = cellOne.AddParagraph();
-            var compressedFilename = GetBase64EncodedMigraDocFilenameFromByteArray(LoadImage(resourceName));
-            var image = paragraph.AddImage(compressedFilename);
+            var image = paragraph.AddImage(ImageSource.FromBinary(resourceName, () => LoadImage(resourceName)));
             image.Resolution = 250;
             image.Width = 150;
 

@@ -156,7 +156,7 @@ namespace Quasavel.LannoDex.FieldVerification.Verification
                 var verificationTemperaturesList = new List<double> { SimulationConstants.LastVerificationTemperature };
                 var verificationOrbitList = new List<double> { 2.0 };
 
-                if (FieldVerificationSteps.All(s => s.VerificationStepStatus.StepFinished))
+                if (FieldVerificationSteps != null && FieldVerificationSteps.All(s => s.VerificationStepStatus.StepFinished))
                 {
                     // copy the last verification data to the new values
                     var lastVerificationTime = FieldVerificationSteps.Last().VerificationStepStatus.TimeFinished;

@@ -1,11 +1,13 @@
 using System;
 using System.Linq;
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.DocumentObjectModel.Shapes;
-using MigraDoc.DocumentObjectModel.Tables;
-using MigraDoc.Rendering;
-using PdfSharp;
-using PdfSharp.Drawing;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.MigraDoc.DocumentObjectModel.Shapes;
+using MigraDocCore.DocumentObjectModel.Shapes;
+using MigraDocCore.DocumentObjectModel.Tables;
+using MigraDocCore.Rendering;
+using PdfSharpCore;
+using PdfSharpCore.Drawing;
+using SixLabors.ImageSharp.PixelFormats;
 using System.Reflection;
 using System.IO;
 
@@ -84,6 +86,7 @@ namespace Quasavel.LannoDex.FieldVerification.Reporting
 
         protected static Document CreateBlankDocument(string author, string title, string subject)
         {
+            ImageSource.ImageSourceImpl ??= new PdfSharpCore.Utils.ImageSharpImageSource<Rgba32>();
             Document document = new Document();
             document.Info.Title = title;
             document.Info.Subject = subject;
@@ -104,18 +107,18 @@ namespace Quasavel.LannoDex.FieldVerification.Reporting
             Style styleHeader = document.Styles["Header"];
             styleHeader.Font = document.Styles.Normal.Font.Clone();
             styleHeader.Font.Size = 18;
-            styleHeader.Font.Color = Color.Parse("#00467f");
+            styleHeader.Font.Color = Color.Parse("0xFF00467F");
 
             Style styleHeading1 = document.Styles["Heading1"];
             styleHeading1.Font = document.Styles.Normal.Font.Clone();
             styleHeading1.Font.Size = 16;
-            styleHeading1.Font.Color = Color.Parse("#00467f");
+            styleHeading1.Font.Color = Color.Parse("0xFF00467F");
             styleHeading1.ParagraphFormat.PageBreakBefore = false;
 
             Style styleHeading2 = document.Styles["Heading2"];
             styleHeading2.Font = document.Styles.Normal.Font.Clone();
             styleHeading2.Font.Size = 12;
-            styleHeading2.Font.Color = Color.Parse("#00467f");
+            styleHeading2.Font.Color = Color.Parse("0xFF00467F");
             styleHeading2.ParagraphFormat.PageBreakBefore = false;
 
             Style styleHeading3 = document.Styles["Heading3"];
@@ -134,12 +137,12 @@ namespace Quasavel.LannoDex.FieldVerification.Reporting
             Style styleVerificationResultsTableEntryPassed = document.Styles.AddStyle("VerificationResultsTableEntryPassedStyle", "Normal");
             styleVerificationResultsTableEntryPassed.Font = document.Styles.Normal.Font.Clone();
             styleVerificationResultsTableEntryPassed.Font.Bold = true;
-            styleVerificationResultsTableEntryPassed.Font.Color = Color.Parse("#00467f");
+            styleVerificationResultsTableEntryPassed.Font.Color = Color.Parse("0xFF00467F");
 
             Style styleVerificationResultsTableEntryFailed = document.Styles.AddStyle("VerificationResultsTableEntryFailedStyle", "Normal");
             styleVerificationResultsTableEntryFailed.Font = document.Styles.Normal.Font.Clone();
             styleVerificationResultsTableEntryFailed.Font.Bold = true;
-            styleVerificationResultsTableEntryFailed.Font.Color = Color.Parse("#FF0000");
+            styleVerificationResultsTableEntryFailed.Font.Color = Color.Parse("0xFFFF0000");
 
             Style styleBulletList = document.Styles.AddStyle("BulletList", "Normal");
             styleBulletList.Font = document.Styles.Normal.Font.Clone();

@@ -70,7 +70,7 @@ namespace Quasavel.LannoDex.FieldVerification.Verification.Workflow.Steps
                              e,
                              $"{EnumExtensions.GetDescription(VerificationStepStatus.Step)} - An error occurred while performing the controlled heating test. Trying to stop temperature control.");
                 var result = device.StopTemperatureControl(device.Communication);
-                if(result != ErrorCode.Success)
+                if(result != ErrorCode.NoError)
                     _logger?.Log(LogLevel.Error,
                                  $"{EnumExtensions.GetDescription(VerificationStepStatus.Step)} - An error occurred while trying to stop the temperature control. ErrorCode = {result}");
                 throw;

@@ -70,7 +70,7 @@ namespace Quasavel.LannoDex.FieldVerification.Verification.Workflow.Steps
 
         internal void CheckDeviceErrorCode(string functionName, ErrorCode errorCode)
         {
-            if(errorCode == ErrorCode.Success)
+            if(errorCode == ErrorCode.NoError)
                 return;
 
             _logger.Log(LogLevel.Error,

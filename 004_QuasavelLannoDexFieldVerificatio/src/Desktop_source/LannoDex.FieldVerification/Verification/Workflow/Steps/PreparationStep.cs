@@ -69,7 +69,7 @@ namespace Quasavel.LannoDex.FieldVerification.Verification.Workflow.Steps
             CheckDeviceErrorCode("Initialize", result);
 
             // 3. Leselade- und Plattenklemmung schließen
-            result = device.SetPlateLock(device.Communication, PlateLock.Closed);
+            result = device.SetPlateLock(device.Communication, PlateLock.Close);
             CheckDeviceErrorCode("SetPlateLock", result);
 
             // 4. Smart Adapter Serial und Part No ausgeben und anzeigen

@@ -99,7 +99,7 @@ namespace Quasavel.LannoDex.FieldVerification.Verification
                 int peripheryBoxNode = GetPeripheryBoxNode(forwardingAddress);
 
                 fieldVerificationDevice = new FieldVerificationDevice(_logger, peripheryBoxNode, deviceNode,
-                    deviceNumber, ProtocolType.ProtocolTo4144, communication, OnVerificationStatusChanged,
+                    deviceNumber, ProtocolType.Xrp, communication, OnVerificationStatusChanged,
                     _isSimulated);
             }
             else
@@ -273,7 +273,7 @@ namespace Quasavel.LannoDex.FieldVerification.Verification
             LogStart();
             CheckInitialization();
 
-            bool smartAdapterExists = GetDevice(deviceNumber).GetSmartAdapterData(out _, out _, out _) == ErrorCode.Empty;
+            bool smartAdapterExists = GetDevice(deviceNumber).GetSmartAdapterData(out _, out _, out _) == ErrorCode.NoError;
 
             _logger?.LogInformation(smartAdapterExists
                 ? $"Smart adapter  present for device no '{deviceNumber}'"
@@ -334,7 +334,7 @@ namespace Quasavel.LannoDex.FieldVerification.Verification
 
                     BeginAndWaitForCleanUpAfterAbort(deviceNumbers);
                     OnVerificationAborted(message,
-                        _abortByUser ? VerificationReturnCode.AbortedByUser : VerificationReturnCode.CommunicationError);
+                        _abortByUser ? VerificationReturnCode.AbortedByUser : VerificationReturnCode.UnexpectedError);
                     return;
                 }
 

@@ -1,4 +1,3 @@
-using System.Threading;
 using Xunit;
 
 namespace Quasavel.LannoDex.Tests
@@ -15,7 +14,6 @@ namespace Quasavel.LannoDex.Tests
             verification.AddHhsDevice("T1", "", new TableCommunication(), out int deviceNumber);
             verification.SetHhsVerificationTemperature(deviceNumber, 70);
             verification.StartVerification(new[] { deviceNumber });
-            Thread.Sleep(2000);
 
             verification.AbortVerification();
             string[] stepStatus = Venus.WaitUntilEnded(verification, out int aborted, out int finished);

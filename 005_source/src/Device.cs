@@ -1094,8 +1094,17 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs3G
         public ErrorCode SendFirmwareCommand(ICommunication communication, string command, string parameterString, out string response)
         {
             IFwCommand fwCommand = new FwCommand(command, parameterString);
-            IFwResponse fwResponse = SendFirmwareCommand(communication, fwCommand);
-            response = fwResponse.ResponseString;
+            try
+            {
+                IFwResponse fwResponse = SendFirmwareCommand(communication, fwCommand);
+                response = fwResponse.ResponseString;
+            }
+            catch (FirmwareErrorReceivedException exception)
+            {
+                response = exception.FwResponse.ResponseString;
+                return MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
+            }
+
             return ErrorCode.NoError;
         }
 

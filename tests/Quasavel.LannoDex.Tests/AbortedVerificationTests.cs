@@ -1,3 +1,7 @@
+using System;
+using System.Collections.Concurrent;
+using Microsoft.Extensions.Logging.Abstractions;
+using Quasavel.LannoDex.FieldVerification.Enumerations;
 using Xunit;
 
 namespace Quasavel.LannoDex.Tests
@@ -24,6 +28,58 @@ namespace Quasavel.LannoDex.Tests
             Assert.Equal("ABORTED", stepStatus[0]);
             Assert.Equal((0, 1, "The field verification was aborted by the user."), (result, returnCode, description));
             Assert.All(stepResults, stepResult => Assert.Equal(0, stepResult));
+
+            //// the next run, after a new Initialize, is neither aborted nor finished when it starts
+            verification.Initialize("Test instrument", "INST0001", "VENUS 6.2", "Lab 1", "Operator", "Test", 22.5, 1);
+            verification.AddHhsDevice("T1", "", new TableCommunication(), out deviceNumber);
+            verification.SetHhsVerificationTemperature(deviceNumber, 70);
+            verification.StartVerification(new[] { deviceNumber });
+            verification.GetVerificationStatus(out _, out _, out _, out aborted, out finished);
+            verification.AbortVerification();
+
+            Assert.Equal((0, 0), (aborted, finished));
+            Venus.WaitUntilEnded(verification, out aborted, out _);
+            Assert.Equal(1, aborted);
+        }
+
+        [Fact]
+        public void AfterAnAbortTheInitializedVerificationRunsAgain()
+        {
+            var verification = new FieldVerification.Verification.FieldVerification(NullLogger.Instance);
+            var abortedRuns = new BlockingCollection<VerificationReturnCode>();
+            verification.VerificationAborted += (sender, e) => abortedRuns.Add(e.VerificationReturnCode);
+            StartSimulatedRun(verification);
+            verification.AbortVerification();
+            Assert.True(abortedRuns.TryTake(out _, TimeSpan.FromMinutes(1)));
+
+            StartSimulatedRun(verification);
+
+            Assert.False(abortedRuns.TryTake(out _, TimeSpan.FromSeconds(8)));
+            verification.AbortVerification();
+            Assert.True(abortedRuns.TryTake(out VerificationReturnCode returnCode, TimeSpan.FromMinutes(1)));
+            Assert.Equal(VerificationReturnCode.AbortedByUser, returnCode);
+        }
+
+        [Fact]
+        public void ARunWhoseCleanUpFailsStillEndsAsAborted()
+        {
+            //// without a logger the steps fail, and so does the clean up after them
+            var verification = new FieldVerification.Verification.FieldVerification(null);
+            var abortedRuns = new BlockingCollection<VerificationReturnCode>();
+            verification.VerificationAborted += (sender, e) => abortedRuns.Add(e.VerificationReturnCode);
+
+            StartSimulatedRun(verification);
+
+            Assert.True(abortedRuns.TryTake(out VerificationReturnCode returnCode, TimeSpan.FromMinutes(1)));
+            Assert.Equal(VerificationReturnCode.UnexpectedError, returnCode);
+        }
+
+        private static void StartSimulatedRun(FieldVerification.Verification.FieldVerification verification)
+        {
+            verification.Initialize("Test instrument", "INST0001", "VENUS 6.2", "Lab 1", 22.5, "Operator", "Test", true);
+            int deviceNumber = verification.AddHhsDevice(new TableCommunication(), 1, "");
+            verification.SetVerificationTemperatureForDevice(deviceNumber, 70);
+            verification.StartVerification(new[] { deviceNumber });
         }
     }
 }

@@ -5,7 +5,7 @@ using Xunit;
 namespace Quasavel.LannoDex.Tests
 {
     /// <summary>
-    /// Hhs2G's ParameterPattern keeps the protocol in a static property: these tests stay in one class, which xunit does not run in parallel with itself.
+    /// Job 9: the HHS 2G device library, Star and Xrp, protocol detection over USB.
     /// </summary>
     public class Hhs2GDeviceTests
     {
@@ -29,6 +29,20 @@ namespace Quasavel.LannoDex.Tests
             var communication = new TableCommunication().Answer("T1RT", response);
 
             Assert.Equal(expected, new Device(1, 1).GetTemperature(communication, out _));
+            Assert.Equal(expected, new Device(1, 1).SendFirmwareCommand(communication, "RT", "", out string answer));
+            Assert.Equal(response, answer);
+        }
+
+        [Fact]
+        public void StarAndXrpDevicesEachKeepTheirOwnProtocol()
+        {
+            var communication = new TableCommunication().Answer("T1RF", "RFrf3.6.3.2 (HHS 2G)").Answer("B1T1RF", "B1T1RFrf\"3.6.3.2\"");
+            var starDevice = new Device(1, 1);
+            var xrpDevice = new Device(1, 1, 2);
+
+            Assert.Equal(ErrorCode.NoError, starDevice.GetFirmwareVersion(communication, out string starFirmwareVersion));
+            Assert.Equal(ErrorCode.NoError, xrpDevice.GetFirmwareVersion(communication, out string xrpFirmwareVersion));
+            Assert.Equal(("3.6.3.2 (HHS 2G)", "3.6.3.2"), (starFirmwareVersion, xrpFirmwareVersion));
         }
 
         [Fact]

@@ -34,6 +34,8 @@ namespace Quasavel.LannoDex.Tests
             var communication = new TableCommunication().Answer("T1VT", response);
 
             Assert.Equal(expected, new Device(1, 1).GetTemperature(communication, out _));
+            Assert.Equal(expected, new Device(1, 1).SendFirmwareCommand(communication, "VT", "", out string answer));
+            Assert.Equal(response, answer);
         }
 
         [Theory]

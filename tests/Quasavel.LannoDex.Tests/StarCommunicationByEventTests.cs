@@ -1,4 +1,7 @@
+using System;
 using System.Diagnostics;
+using System.Threading;
+using System.Threading.Tasks;
 using Quasavel.LannoDex.VenusCommunication;
 using Xunit;
 
@@ -25,13 +28,21 @@ namespace Quasavel.LannoDex.Tests
         }
 
         [Fact]
-        public void WithoutAnAnswerTheCommandReturnsAfterTheTimeout()
+        public void WithoutAnAnswerTheCommandFailsAfterTheTimeoutAndALateAnswerIsNotTakenForTheNext()
         {
             var communication = new StarCommunicationByEvent { CommandTimeoutInSeconds = 1 };
             var stopwatch = Stopwatch.StartNew();
 
-            Assert.Equal("VT", communication.SendFirmwareCommand("T1VT", ""));
+            Assert.Throws<TimeoutException>(() => communication.SendFirmwareCommand("T1VT", ""));
             Assert.InRange(stopwatch.ElapsedMilliseconds, 900, 5000);
+
+            communication.SetResponse("vt0370 0372");
+            communication.OnFirmwareCommandSend += (command, parameterString) => Task.Run(() =>
+            {
+                Thread.Sleep(200);
+                communication.SetResponse("rf1.2.3 (HHS 3G)");
+            });
+            Assert.Equal("RFrf1.2.3 (HHS 3G)", communication.SendFirmwareCommand("T1RF", ""));
         }
     }
 }

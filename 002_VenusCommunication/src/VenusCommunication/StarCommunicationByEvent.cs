@@ -35,8 +35,12 @@ namespace Quasavel.LannoDex.VenusCommunication
 			string result = string.Empty;
 			try
 			{
+				_setResponse.Reset();
 				OnFirmwareCommandSend?.Invoke(command, parameterString);
-				_setResponse.WaitOne(CommandTimeoutInSeconds * 1000);
+				if (!_setResponse.WaitOne(CommandTimeoutInSeconds * 1000))
+				{
+					throw new TimeoutException("No response to firmware command " + command + " within " + CommandTimeoutInSeconds + " s.");
+				}
 				_setResponse.Reset();
 				result = command.Substring(2, 2) + _currentResponse;
 			}

@@ -99,6 +99,8 @@ namespace Quasavel.LannoDex.FieldVerification.Com
             _CheckInitialization();
             lock(_statusLock)
             {
+                _fieldVerificationAborted = 0;
+                _fieldVerificationFinished = 0;
                 _fieldVerification.StartVerification(deviceNumbers);
             }
             _LogEnd();

@@ -13,7 +13,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs2G
       ProtocolType = protocolType;
     }
 
-    private static ProtocolType ProtocolType { get; set; }
+    private ProtocolType ProtocolType { get; set; }
 
     internal Regex ShakerDriveTime
     {

@@ -1062,8 +1062,17 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs2G
         public ErrorCode SendFirmwareCommand(ICommunication communication, string command, string parameterString, out string response)
         {
             var fwCommand = new FwCommand(command, parameterString);
-            var fwResponse = this.SendFirmwareCommand(communication, fwCommand);
-            response = fwResponse.ResponseString;
+            try
+            {
+                var fwResponse = this.SendFirmwareCommand(communication, fwCommand);
+                response = fwResponse.ResponseString;
+            }
+            catch (FirmwareErrorReceivedException error)
+            {
+                response = error.FwResponse.ResponseString;
+                return MapHhs2GFwErrorCode(error.FwResponse.ErrorCode);
+            }
+
             return ErrorCode.NoError;
         }
 

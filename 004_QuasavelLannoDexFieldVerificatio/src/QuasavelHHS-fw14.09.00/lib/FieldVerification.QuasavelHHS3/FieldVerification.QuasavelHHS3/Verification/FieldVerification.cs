@@ -23,7 +23,7 @@ namespace Quasavel.LannoDex.FieldVerification.Verification
     public class FieldVerification : IFieldVerification, IDisposable
     {
         private readonly ILogger _logger;
-        private readonly CancellationTokenSource _tokenSource;
+        private CancellationTokenSource _tokenSource;
         private readonly int _usbProductNumber = Convert.ToInt32("8002", 16);
 
         private bool _abortByUser;
@@ -264,6 +264,8 @@ namespace Quasavel.LannoDex.FieldVerification.Verification
 
             _isSimulated = simulate;
             _isInitialized = true;
+            _abortByUser = false;
+            _tokenSource = new CancellationTokenSource();
 
             LogEnd();
         }
@@ -340,7 +342,9 @@ namespace Quasavel.LannoDex.FieldVerification.Verification
 
                 BeginAndWaitForPostProcessing(deviceNumbers);
                 OnVerificationFinished();
-            });
+            }).ContinueWith(t => OnVerificationAborted(t.Exception.GetBaseException().Message,
+                    _abortByUser ? VerificationReturnCode.AbortedByUser : VerificationReturnCode.UnexpectedError),
+                TaskContinuationOptions.OnlyOnFaulted);
 
             LogEnd();
         }

@@ -76,14 +76,14 @@ namespace Quasavel.LannoDex.FieldVerification.Com
 
                     var steps = hhs.Steps.Where(step => step.Step != VerificationStep.None)
                         .ToArray();
-                    var currentStatus2 = steps.FirstOrDefault(step => step.StepFinished == false) ?? steps[steps.Length - 1];
-                    var stepIndex = Array.FindIndex(steps, step => step.Step == currentStatus2.Step) + 1;
+                    var currentStep = steps.FirstOrDefault(step => step.StepFinished == false) ?? steps[steps.Length - 1];
+                    var stepIndex = Array.FindIndex(steps, step => step.Step == currentStep.Step) + 1;
                     var verificationStepNumber = steps.Length;
-                    var verificationStepName = currentStatus2.Step.GetDescription();
+                    var verificationStepName = currentStep.Step.GetDescription();
                     hhsCurrentSteps[devNum] = $"{verificationStepName} ({stepIndex}/{verificationStepNumber})";
-                    hhsCurrentStepsStatus[devNum] = currentStatus2.Status == Status.Done && currentStatus2.Result == VerificationResult.Passed
+                    hhsCurrentStepsStatus[devNum] = currentStep.Status == Status.Done && currentStep.Result == VerificationResult.Passed
                         ? "DONE SUCCESSFULLY"
-                        : currentStatus2.Status.GetDescription();
+                        : currentStep.Status.GetDescription();
                 }
             }
 

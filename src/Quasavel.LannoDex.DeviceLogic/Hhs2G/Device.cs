@@ -557,12 +557,12 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs2G
         public ErrorCode StartTemperatureControl(ICommunication communication, double temperature)
         {
             IFwCommand command;
-            int temperatureInDecaDegreesCelsius;
+            int temperatureInDeciDegreesCelsius;
             try
             {
-                temperatureInDecaDegreesCelsius = (int)(temperature * 10);
+                temperatureInDeciDegreesCelsius = (int)(temperature * 10);
                 command = this.CommandBuilder.StartTemperatureController(
-                    temperatureInDecaDegreesCelsius,
+                    temperatureInDeciDegreesCelsius,
                     this.TemperatureControllerSupervisionTimeout,
                     this.TemperatureControllerSupervisionTolerance,
                     this.TemperatureControllerSecurityTolerance);
@@ -573,7 +573,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs2G
                 return MapHhs2GFwErrorCode(error.FwResponse.ErrorCode);
             }
 
-            this.TemperatureControllerTargetTemperature = temperatureInDecaDegreesCelsius;
+            this.TemperatureControllerTargetTemperature = temperatureInDeciDegreesCelsius;
             return ErrorCode.NoError;
         }
 

@@ -1729,14 +1729,14 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs3G
                         }
 
                         //// Temperature
-                        var test = double.Parse(elements[1].Trim(), CultureInfo.InvariantCulture);
-                        test /= 10;
-                        verificationTemperaturesList.Add(test); //// value/10 [°C]
+                        var temperature = double.Parse(elements[1].Trim(), CultureInfo.InvariantCulture);
+                        temperature /= 10;
+                        verificationTemperaturesList.Add(temperature); //// value/10 [°C]
 
                         //// Orbit
-                        var test2 = double.Parse(elements[2].Trim(), CultureInfo.InvariantCulture);
-                        test2 /= 100;
-                        verificationOrbitList.Add(test2); //// value/100 [1/s]
+                        var orbit = double.Parse(elements[2].Trim(), CultureInfo.InvariantCulture);
+                        orbit /= 100;
+                        verificationOrbitList.Add(orbit); //// value/100 [1/s]
                     }
                     catch (Exception ex)
                     {

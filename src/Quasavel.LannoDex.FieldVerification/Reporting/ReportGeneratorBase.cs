@@ -27,12 +27,12 @@ namespace Quasavel.LannoDex.FieldVerification.Reporting
 
         protected static void SetPageLayout(PageSetup pageSetup, Orientation orientation)
         {
-            XSize pageSizeLetter = PageSizeConverter.ToSize(PageSize.A4);
+            XSize pageSizeA4 = PageSizeConverter.ToSize(PageSize.A4);
 
             pageSetup.PageFormat = PageFormat.A4;
             pageSetup.Orientation = orientation;
-            pageSetup.PageWidth = Unit.FromPoint(pageSizeLetter.Width);
-            pageSetup.PageHeight = Unit.FromPoint(pageSizeLetter.Height);
+            pageSetup.PageWidth = Unit.FromPoint(pageSizeA4.Width);
+            pageSetup.PageHeight = Unit.FromPoint(pageSizeA4.Height);
 
             switch (orientation)
             {

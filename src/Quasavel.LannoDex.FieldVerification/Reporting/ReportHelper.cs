@@ -5,16 +5,16 @@ namespace Quasavel.LannoDex.FieldVerification.Reporting
 {
     internal static class ReportHelper
     {
-        public static string TruncateWithDots(string variable, int Length)
+        public static string TruncateWithDots(string text, int maxLength)
         {
-            if (string.IsNullOrEmpty(variable))
+            if (string.IsNullOrEmpty(text))
                 return string.Empty;
 
-            if (variable.Length > Length)
-                return variable.Substring(0, Length) + " ...";
+            if (text.Length > maxLength)
+                return text.Substring(0, maxLength) + " ...";
 
             else
-                return variable;
+                return text;
         }
 
         public static Paragraph AddParagraphWithSpaceBefore(this Cell cell, string text, double space = 8)

@@ -178,7 +178,7 @@ namespace Quasavel.LannoDex.FieldVerification.Verification
             FieldVerificationDevice fieldVerificationDevice = GetDevice(deviceNumber);
 
             fieldVerificationDevice.GetVerificationData(out DateTime[] verificationDates, out int[] verificationStatus,
-                out double[] verificationTemperature, out double[] slopeTolerance);
+                out double[] verificationTemperature, out double[] verificationOrbits);
 
             if (verificationDates.Length == 0)
             {
@@ -206,7 +206,7 @@ namespace Quasavel.LannoDex.FieldVerification.Verification
             FieldVerificationDevice fieldVerificationDevice = GetDevice(deviceNumber);
 
             fieldVerificationDevice.GetVerificationData(out DateTime[] verificationDates, out int[] verificationStatus,
-                out double[] verificationTemperature, out double[] slopeTolerance);
+                out double[] verificationTemperature, out double[] verificationOrbits);
 
             if (verificationTemperature.Length == 0)
             {
@@ -234,7 +234,7 @@ namespace Quasavel.LannoDex.FieldVerification.Verification
             FieldVerificationDevice fieldVerificationDevice = GetDevice(deviceNumber);
 
             fieldVerificationDevice.GetVerificationData(out DateTime[] verificationDates, out int[] verificationStatus,
-                out double[] verificationTemperature, out double[] slopeTolerance);
+                out double[] verificationTemperature, out double[] verificationOrbits);
 
             if (verificationStatus.Length == 0)
             {

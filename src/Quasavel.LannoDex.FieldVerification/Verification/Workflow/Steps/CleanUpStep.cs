@@ -71,10 +71,10 @@ namespace Quasavel.LannoDex.FieldVerification.Verification.Workflow.Steps
             else
             {
                 // step results OK, if no failed state detected
-                var byte0 = device.FieldVerificationSteps.Any(s => s.VerificationStepStatus.Result==VerificationResult.Failed) ? 0 : 1;
+                var verificationResult = device.FieldVerificationSteps.Any(s => s.VerificationStepStatus.Result==VerificationResult.Failed) ? 0 : 1;
                 // the data was recorded at the end of controlled heating step
                 var time = device.FieldVerificationSteps.Last().VerificationStepStatus.TimeFinished;
-                if (time != null && device.SetVerificationData(device.Communication, (DateTime)time, byte0,
+                if (time != null && device.SetVerificationData(device.Communication, (DateTime)time, verificationResult,
                         device.VerificationTemperature, device.TargetOrbitInMm) != ErrorCode.NoError)
                 {
                     _logger.LogError(string.Format("Could not set verification data on '{0}' with serial number '{1}'.", device.DeviceNumber, device.SerialNumber));
@@ -82,7 +82,7 @@ namespace Quasavel.LannoDex.FieldVerification.Verification.Workflow.Steps
                 }
 
                 _logger.LogInformation(string.Format("The following verification settings are stored on device '{0}' with serial number '{1}': final status: {2}, time: {3}, temperature: {4}, orbit: {5} ", device.DeviceNumber, 
-                    device.SerialNumber, byte0, time, device.VerificationTemperature, device.TargetOrbitInMm));
+                    device.SerialNumber, verificationResult, time, device.VerificationTemperature, device.TargetOrbitInMm));
             }
             // everything seems to be successful
             VerificationStepStatus.Result = VerificationResult.Passed;

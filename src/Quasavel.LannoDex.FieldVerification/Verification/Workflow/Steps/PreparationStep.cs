@@ -76,7 +76,7 @@ namespace Quasavel.LannoDex.FieldVerification.Verification.Workflow.Steps
             result = device.GetSmartAdapterData(device.Communication,
                                                 out var smartAdapterPartNumber,
                                                 out var smartAdapterSerialNumber,
-                                                out var partNoMetaData);
+                                                out var smartAdapterWeight);
             CheckDeviceErrorCode("GetSmartAdapterData", result);
             device.SmartAdapterPartNumber = smartAdapterPartNumber.ToString(CultureInfo.InvariantCulture);
             _logger.Log(LogLevel.Information, "Smart Adapter Part No: " + device.SmartAdapterPartNumber);

@@ -658,7 +658,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs2G
                     throw new ParameterNotExtractableException("Could not extract the temperature values from the response '" + response.ResponseString + "'.");
                 }
 
-                temperature = ((double)temperatureSensor1 + (double)temperatureSensor2) / 20;
+                temperature = (temperatureSensor1 + temperatureSensor2) / 20;
             }
             catch (FirmwareErrorReceivedException error)
             {

@@ -266,8 +266,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs3G
             }
             catch (FirmwareErrorReceivedException exception)
             {
-                ErrorCode ec = MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
-                return ec;
+                return MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
             }
             catch (ParameterNotExtractableException exception)
             {
@@ -360,8 +359,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs3G
                     }
                     else
                     {
-                        ErrorCode ec = MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
-                        return ec;
+                        return MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
                     }
                 }
 
@@ -378,8 +376,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs3G
                 {
                 }
 
-                ErrorCode ec = MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
-                return ec;
+                return MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
             }
 
             ShakerDriveTargetShakingSpeed = shakingSpeed;
@@ -417,8 +414,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs3G
                     }
                     else
                     {
-                        ErrorCode ec = MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
-                        return ec;
+                        return MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
                     }
                 }
 
@@ -436,8 +432,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs3G
                 {
                 }
 
-                ErrorCode ec = MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
-                return ec;
+                return MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
             }
 
             ShakerDriveTargetShakingSpeed = 0;
@@ -504,8 +499,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs3G
                 {
                 }
 
-                ErrorCode ec = MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
-                return ec;
+                return MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
             }
 
             ShakerDriveTargetShakingSpeed = 0;
@@ -537,8 +531,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs3G
             }
             catch (FirmwareErrorReceivedException exception)
             {
-                ErrorCode ec = MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
-                return ec;
+                return MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
             }
 
             return ErrorCode.NoError;
@@ -593,8 +586,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs3G
                 {
                 }
 
-                ErrorCode ec = MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
-                return ec;
+                return MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
             }
 
             return ErrorCode.NoError;
@@ -627,8 +619,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs3G
             }
             catch (FirmwareErrorReceivedException exception)
             {
-                ErrorCode ec = MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
-                return ec;
+                return MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
             }
 
             return ErrorCode.NoError;
@@ -648,8 +639,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs3G
             }
             catch (FirmwareErrorReceivedException exception)
             {
-                ErrorCode ec = MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
-                return ec;
+                return MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
             }
 
             TemperatureControllerTargetTemperature = 0;
@@ -692,8 +682,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs3G
             }
             catch (FirmwareErrorReceivedException exception)
             {
-                ErrorCode ec = MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
-                return ec;
+                return MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
             }
 
             return ErrorCode.NoError;
@@ -719,8 +708,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs3G
             }
             catch (FirmwareErrorReceivedException exception)
             {
-                ErrorCode ec = MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
-                return ec;
+                return MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
             }
             catch (ParameterNotExtractableException exception)
             {
@@ -772,8 +760,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs3G
             }
             catch (FirmwareErrorReceivedException exception)
             {
-                ErrorCode ec = MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
-                return ec;
+                return MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
             }
             catch (ParameterNotExtractableException exception)
             {
@@ -828,8 +815,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs3G
             }
             catch (FirmwareErrorReceivedException exception)
             {
-                ErrorCode ec = MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
-                return ec;
+                return MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
             }
             catch (ParameterNotExtractableException exception)
             {
@@ -867,8 +853,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs3G
             }
             catch (FirmwareErrorReceivedException exception)
             {
-                ErrorCode ec = MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
-                return ec;
+                return MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
             }
             catch (ParameterNotExtractableException exception)
             {
@@ -913,8 +898,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs3G
             }
             catch (FirmwareErrorReceivedException exception)
             {
-                ErrorCode ec = MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
-                return ec;
+                return MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
             }
             catch (ParameterNotExtractableException exception)
             {
@@ -939,8 +923,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs3G
             }
             catch (FirmwareErrorReceivedException exception)
             {
-                ErrorCode ec = MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
-                return ec;
+                return MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
             }
 
             return ErrorCode.NoError;
@@ -962,8 +945,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs3G
             }
             catch (FirmwareErrorReceivedException exception)
             {
-                ErrorCode ec = MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
-                return ec;
+                return MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
             }
             catch (ParameterNotExtractableException exception)
             {
@@ -988,8 +970,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs3G
             }
             catch (FirmwareErrorReceivedException exception)
             {
-                ErrorCode ec = MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
-                return ec;
+                return MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
             }
 
             return ErrorCode.NoError;
@@ -1052,8 +1033,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs3G
             catch (FirmwareErrorReceivedException exception)
             {
                 //// Possibly irreparable firmware error -> break monitoring
-                ErrorCode ec = MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
-                return ec;
+                return MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
             }
             catch (ParameterNotExtractableException exception)
             {
@@ -1119,10 +1099,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs3G
         {
             try
             {
-                ErrorCode errorCode = ErrorCode.UnknownDeviceGeneration;
-                string firmwareVersion = String.Empty;
-
-                errorCode = GetFirmwareVersion(communication, out firmwareVersion);
+                ErrorCode errorCode = GetFirmwareVersion(communication, out string firmwareVersion);
 
                 if (errorCode == ErrorCode.NoError)
                 {
@@ -1170,8 +1147,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs3G
             }
             catch (FirmwareErrorReceivedException exception)
             {
-                ErrorCode ec = MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
-                return ec;
+                return MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
             }
             catch (ParameterNotExtractableException exception)
             {
@@ -1210,8 +1186,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs3G
             }
             catch (FirmwareErrorReceivedException exception)
             {
-                ErrorCode ec = MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
-                return ec;
+                return MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
             }
             catch (ParameterNotExtractableException exception)
             {
@@ -1243,8 +1218,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs3G
             }
             catch (FirmwareErrorReceivedException exception)
             {
-                ErrorCode ec = MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
-                return ec;
+                return MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
             }
             catch (ParameterNotExtractableException exception)
             {
@@ -1293,8 +1267,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs3G
             }
             catch (FirmwareErrorReceivedException exception)
             {
-                ErrorCode ec = MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
-                return ec;
+                return MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
             }
             catch (ParameterNotExtractableException exception)
             {
@@ -1374,8 +1347,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs3G
             }
             catch (FirmwareErrorReceivedException exception)
             {
-                ErrorCode ec = MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
-                return ec;
+                return MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
             }
             catch (ParameterNotExtractableException exception)
             {
@@ -1455,8 +1427,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs3G
             }
             catch (FirmwareErrorReceivedException exception)
             {
-                ErrorCode ec = MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
-                return ec;
+                return MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
             }
             catch (ParameterNotExtractableException exception)
             {
@@ -1497,8 +1468,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs3G
             }
             catch (FirmwareErrorReceivedException exception)
             {
-                ErrorCode ec = MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
-                return ec;
+                return MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
             }
             catch (ParameterNotExtractableException exception)
             {
@@ -1536,8 +1506,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs3G
             }
             catch (FirmwareErrorReceivedException exception)
             {
-                ErrorCode ec = MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
-                return ec;
+                return MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
             }
             catch (ParameterNotExtractableException exception)
             {
@@ -1566,8 +1535,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs3G
             }
             catch (FirmwareErrorReceivedException exception)
             {
-                ErrorCode ec = MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
-                return ec;
+                return MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
             }
             catch (ParameterNotExtractableException exception)
             {
@@ -1605,8 +1573,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs3G
             }
             catch (FirmwareErrorReceivedException exception)
             {
-                ErrorCode ec = MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
-                return ec;
+                return MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
             }
             catch (ParameterNotExtractableException exception)
             {
@@ -1634,8 +1601,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs3G
             }
             catch (FirmwareErrorReceivedException exception)
             {
-                ErrorCode ec = MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
-                return ec;
+                return MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
             }
             catch (ParameterNotExtractableException exception)
             {
@@ -1662,8 +1628,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs3G
             }
             catch (FirmwareErrorReceivedException exception)
             {
-                ErrorCode ec = MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
-                return ec;
+                return MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
             }
             catch (ParameterNotExtractableException exception)
             {
@@ -1835,8 +1800,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs3G
             }
             catch (FirmwareErrorReceivedException exception)
             {
-                ErrorCode ec = MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
-                return ec;
+                return MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
             }
             catch (ParameterNotExtractableException exception)
             {
@@ -1865,8 +1829,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs3G
             }
             catch (FirmwareErrorReceivedException exception)
             {
-                ErrorCode ec = MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
-                return ec;
+                return MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
             }
             catch (ParameterNotExtractableException exception)
             {

@@ -367,7 +367,7 @@ namespace Quasavel.LannoDex.FieldVerification.Verification
         {
             foreach (FieldVerificationDevice fieldVerificationDevice in _fieldVerificationDevices)
             {
-                ((IDisposable) fieldVerificationDevice.Communication)?.Dispose();
+                fieldVerificationDevice.Communication?.Dispose();
             }
 
             _fieldVerificationDevices.Clear();

@@ -222,7 +222,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs2G
                     // Command not yet initialized.
                     command = this.CommandBuilder.InitializePlateLockDrive();
                     this.SendFirmwareCommand(communication, command);
-                    command = this.CommandBuilder.MovePlateLockDriveToPredefinedPosition(1);
+                    command = this.CommandBuilder.MovePlateLockDriveToPredefinedPosition((int)PlateLock.Close);
                     this.SendFirmwareCommand(communication, command);
                     command = this.CommandBuilder.InitializeShakerDrive();
                     this.SendFirmwareCommand(communication, command);
@@ -259,7 +259,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs2G
                         if (driveMovingState == 0 && isHeatingUp == false && isTemperatureOn == false)
                         {
                             // Auto open if no feature is active.
-                            command = this.CommandBuilder.MovePlateLockDriveToPredefinedPosition(0);
+                            command = this.CommandBuilder.MovePlateLockDriveToPredefinedPosition((int)PlateLock.Open);
                             this.SendFirmwareCommand(communication, command);
                         }
                     }
@@ -284,7 +284,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs2G
         {
             try
             {
-                IFwCommand command = this.CommandBuilder.MovePlateLockDriveToPredefinedPosition(1);
+                IFwCommand command = this.CommandBuilder.MovePlateLockDriveToPredefinedPosition((int)PlateLock.Close);
                 this.SendFirmwareCommand(communication, command);
                 IFwCommand startCommand;
                 int shakingSpeedInPulsPerSecond = (int)(shakingSpeed / RpmToIpsFactor);
@@ -315,7 +315,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs2G
                 }
                 catch (FirmwareErrorReceivedException error)
                 {
-                    if (error.FwResponse.ErrorCode == 52 || error.FwResponse.ErrorCode == 51)
+                    if (error.FwResponse.ErrorCode == (int)FwErrorCode.ShakerMovementError || error.FwResponse.ErrorCode == (int)FwErrorCode.ShakerDriveNotInitialized)
                     {
                         // Device needs to be initialized
                         command = this.CommandBuilder.InitializeShakerDrive();
@@ -336,7 +336,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs2G
             {
                 try
                 {
-                    IFwCommand command = this.CommandBuilder.MovePlateLockDriveToPredefinedPosition(0);
+                    IFwCommand command = this.CommandBuilder.MovePlateLockDriveToPredefinedPosition((int)PlateLock.Open);
                     this.SendFirmwareCommand(communication, command);
                 }
                 catch
@@ -367,7 +367,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs2G
                 }
                 catch (FirmwareErrorReceivedException error)
                 {
-                    if (error.FwResponse.ErrorCode == 51 || error.FwResponse.ErrorCode == 52)
+                    if (error.FwResponse.ErrorCode == (int)FwErrorCode.ShakerDriveNotInitialized || error.FwResponse.ErrorCode == (int)FwErrorCode.ShakerMovementError)
                     {
                         // Device needs to be initialized
                         IFwCommand command = this.CommandBuilder.InitializeShakerDrive();
@@ -385,7 +385,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs2G
 
                 try
                 {
-                    IFwCommand command = this.CommandBuilder.MovePlateLockDriveToPredefinedPosition(0);
+                    IFwCommand command = this.CommandBuilder.MovePlateLockDriveToPredefinedPosition((int)PlateLock.Open);
                     this.SendFirmwareCommand(communication, command);
                 }
                 catch (FirmwareErrorReceivedException error)
@@ -397,7 +397,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs2G
             {
                 try
                 {
-                    IFwCommand command = this.CommandBuilder.MovePlateLockDriveToPredefinedPosition(0);
+                    IFwCommand command = this.CommandBuilder.MovePlateLockDriveToPredefinedPosition((int)PlateLock.Open);
                     this.SendFirmwareCommand(communication, command);
                 }
                 catch
@@ -448,14 +448,14 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs2G
                     this.SendFirmwareCommand(communication, command);
                 }
 
-                command = this.CommandBuilder.MovePlateLockDriveToPredefinedPosition(0);
+                command = this.CommandBuilder.MovePlateLockDriveToPredefinedPosition((int)PlateLock.Open);
                 this.SendFirmwareCommand(communication, command);
             }
             catch (FirmwareErrorReceivedException error)
             {
                 try
                 {
-                    IFwCommand command = this.CommandBuilder.MovePlateLockDriveToPredefinedPosition(0);
+                    IFwCommand command = this.CommandBuilder.MovePlateLockDriveToPredefinedPosition((int)PlateLock.Open);
                     this.SendFirmwareCommand(communication, command);
                 }
                 catch
@@ -534,7 +534,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs2G
             {
                 try
                 {
-                    command = this.CommandBuilder.MovePlateLockDriveToPredefinedPosition(0);
+                    command = this.CommandBuilder.MovePlateLockDriveToPredefinedPosition((int)PlateLock.Open);
                     this.SendFirmwareCommand(communication, command);
                 }
                 catch
@@ -687,18 +687,18 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs2G
                 IFwCommand command = this.CommandBuilder.RequestTemperatureErrorNumber();
                 IFwResponse response = this.SendFirmwareCommand(communication, command);
                 int intTemperatureState = response.GetNumericParameterValue(this.CommandBuilder.ParameterPattern.TemperatureErrorNumber, 1);
-                switch (intTemperatureState)
+                switch ((FwErrorCode)intTemperatureState)
                 {
-                    case 0:
+                    case FwErrorCode.NoError:
                         temperatureState = TemperatureState.Ok;
                         break;
-                    case 62:
+                    case FwErrorCode.TemperatureOutOfSupervisionRange:
                         temperatureState = TemperatureState.OutOfRange;
                         break;
-                    case 63:
+                    case FwErrorCode.TemperatureOutOfSecurityRange:
                         temperatureState = TemperatureState.OutOfSecurity;
                         break;
-                    case 61:
+                    case FwErrorCode.TemperatureSetSupervisionTimeout:
                         temperatureState = TemperatureState.TimeOut;
                         break;
                     default:
@@ -1189,63 +1189,63 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs2G
         /// <returns>The mapped controller error code.</returns>
         internal virtual ErrorCode MapHhs2GFwErrorCode(int fwErrorCode)
         {
-            switch (fwErrorCode)
+            switch ((FwErrorCode)fwErrorCode)
             {
-                case 0:
+                case FwErrorCode.NoError:
                     return ErrorCode.NoError;
-                case 1:
+                case FwErrorCode.FatalError:
                     return ErrorCode.FatalError;
-                case 2:
+                case FwErrorCode.NotInitError:
                     return ErrorCode.NotInitializedError;
-                case 3:
+                case FwErrorCode.NotConnectedError:
                     return ErrorCode.NoConnectionError;
-                case 10:
+                case FwErrorCode.CanError:
                     return ErrorCode.CanError;
-                case 20:
+                case FwErrorCode.NoCommunicationToEeeprom:
                     return ErrorCode.EepromError;
-                case 30:
+                case FwErrorCode.UndefinedCommand:
                     return ErrorCode.CommandError;
-                case 31:
+                case FwErrorCode.UndefinedParameter:
                     return ErrorCode.ParameterError;
-                case 32:
+                case FwErrorCode.ParameterOutOfRange:
                     return ErrorCode.RangeError;
-                case 35:
+                case FwErrorCode.VoltagesOutsidePermittedRange:
                     return ErrorCode.VoltageError;
-                case 36:
+                case FwErrorCode.StopDuringExecutionOfACommand:
                     return ErrorCode.StopError;
-                case 37:
+                case FwErrorCode.WrongSystemAddress:
                     return ErrorCode.SystemAddressError;
-                case 40:
+                case FwErrorCode.ParallelProcessPermitted0:
                     return ErrorCode.ParallelError;
-                case 41:
+                case FwErrorCode.ParallelProcessPermitted1:
                     return ErrorCode.ParallelError;
-                case 42:
+                case FwErrorCode.ParallelProcessPermitted2:
                     return ErrorCode.ParallelError;
-                case 50:
+                case FwErrorCode.ShakerInitializationFailed:
                     return ErrorCode.ShakerInitError;
-                case 51:
+                case FwErrorCode.ShakerDriveNotInitialized:
                     return ErrorCode.ShakerNotInitError;
-                case 52:
+                case FwErrorCode.ShakerMovementError:
                     return ErrorCode.ShakerStepLossError;
-                case 53:
+                case FwErrorCode.ShakerWaitNotAllowed:
                     return ErrorCode.ShakerStartModeError;
-                case 55:
+                case FwErrorCode.PlateLockInitializationFailed:
                     return ErrorCode.PlateLockInitError;
-                case 56:
+                case FwErrorCode.PlateLockDriveNotInitialized:
                     return ErrorCode.PlateLockNotInitError;
-                case 57:
+                case FwErrorCode.PlateLockDriveMovementError:
                     return ErrorCode.PlateLockStepLossError;
-                case 60:
+                case FwErrorCode.TemperatureControlNotActive:
                     return ErrorCode.TemperatureNotStartError;
-                case 61:
+                case FwErrorCode.TemperatureSetSupervisionTimeout:
                     return ErrorCode.TemperatureTimeoutError;
-                case 62:
+                case FwErrorCode.TemperatureOutOfSupervisionRange:
                     return ErrorCode.TemperatureSuperRangeError;
-                case 63:
+                case FwErrorCode.TemperatureOutOfSecurityRange:
                     return ErrorCode.TemperatureSecurityError;
-                case 64:
+                case FwErrorCode.TemperatureSensorError:
                     return ErrorCode.TemperatureSensorError;
-                case 98:
+                case FwErrorCode.TimeoutError:
                     return ErrorCode.CommandTimeoutError;
                 default:
                     return ErrorCode.UnknownFirmwareError;

@@ -734,21 +734,21 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs3G
                 IFwResponse fwResponse = SendFirmwareCommand(communication, fwCommand);
                 int temperatureController = fwResponse.GetNumericParameterValue(ParameterPattern.TemperatureControllerStatus, 5);
 
-                switch (temperatureController)
+                switch ((FwErrorCode)temperatureController)
                 {
-                    case 0:
+                    case FwErrorCode.NoError:
                         temperatureState = TemperatureState.Ok;
                         break;
 
-                    case 122:
+                    case FwErrorCode.HeaterTemperatureOutOfSupervisionRange:
                         temperatureState = TemperatureState.OutOfRange;
                         break;
 
-                    case 123:
+                    case FwErrorCode.HeaterTemperatureOutOfSecurityRange:
                         temperatureState = TemperatureState.OutOfSecurity;
                         break;
 
-                    case 121:
+                    case FwErrorCode.HeaterControlSupervisionTimeout:
                         temperatureState = TemperatureState.TimeOut;
                         break;
 
@@ -1979,117 +1979,117 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs3G
         {
             ErrorCode errorCode;
 
-            switch (fwErrorCode)
+            switch ((FwErrorCode)fwErrorCode)
             {
-                case 0:
+                case FwErrorCode.NoError:
                     errorCode = ErrorCode.NoError;
                     break;
 
-                case 7:
+                case FwErrorCode.UnexpectedPointerViolation:
                     errorCode = ErrorCode.FatalError;
                     break;
 
-                case 80:
+                case FwErrorCode.SendingMessageToSlaveWentWrong:
                     errorCode = ErrorCode.CanError;
                     break;
-                case 81:
+                case FwErrorCode.ReceivingMessageFromSlaveWentWrong:
                     errorCode = ErrorCode.CanError;
                     break;
-                case 82:
+                case FwErrorCode.SlaveDeviceAnsweredWithErrorCode:
                     errorCode = ErrorCode.CanError;
                     break;
-                case 83:
+                case FwErrorCode.SlaveCommunicationTimeout:
                     errorCode = ErrorCode.CanError;
                     break;
 
-                case 30:
+                case FwErrorCode.UndefinedCommand:
                     errorCode = ErrorCode.CommandError;
                     break;
-                case 20:
+                case FwErrorCode.UndefinedParameter:
                     errorCode = ErrorCode.ParameterError;
                     break;
-                case 21:
+                case FwErrorCode.ParameterOutOfRange:
                     errorCode = ErrorCode.RangeError;
                     break;
 
-                case 5:
+                case FwErrorCode.VoltagesOutsidePermittedRange:
                     errorCode = ErrorCode.VoltageError;
                     break;
 
-                case 32:
+                case FwErrorCode.StopDuringExecutionOfACommand:
                     errorCode = ErrorCode.StopError;
                     break;
 
-                case 40:
+                case FwErrorCode.ProcessBusy:
                     errorCode = ErrorCode.ParallelError;
                     break;
 
-                case 111:
+                case FwErrorCode.ShakerDriveInitializationFailed:
                     errorCode = ErrorCode.ShakerInitError;
                     break;
-                case 110:
+                case FwErrorCode.ShakerDriveIsNotInitialized:
                     errorCode = ErrorCode.ShakerNotInitError;
                     break;
-                case 112:
+                case FwErrorCode.ShakerDriveMovementFailed:
                     errorCode = ErrorCode.ShakerStepLossError;
                     break;
-                case 115:
+                case FwErrorCode.ShakerWaitCommandSwNotAllowed:
                     errorCode = ErrorCode.ShakerStartModeError;
                     break;
 
-                case 101:
+                case FwErrorCode.PlateLockInitializationFailed:
                     errorCode = ErrorCode.PlateLockInitError;
                     break;
-                case 100:
+                case FwErrorCode.PlateLockDriveIsNotInitialized:
                     errorCode = ErrorCode.PlateLockNotInitError;
                     break;
-                case 102:
+                case FwErrorCode.PlateLockDriveMovementFailed:
                     errorCode = ErrorCode.PlateLockStepLossError;
                     break;
 
-                case 120:
+                case FwErrorCode.HeaterControlIsNotStarted:
                     errorCode = ErrorCode.TemperatureNotStartError;
                     break;
-                case 121:
+                case FwErrorCode.HeaterControlSupervisionTimeout:
                     errorCode = ErrorCode.TemperatureTimeoutError;
                     break;
-                case 122:
+                case FwErrorCode.HeaterTemperatureOutOfSupervisionRange:
                     errorCode = ErrorCode.TemperatureSuperRangeError;
                     break;
-                case 123:
+                case FwErrorCode.HeaterTemperatureOutOfSecurityRange:
                     errorCode = ErrorCode.TemperatureSecurityError;
                     break;
-                case 124:
+                case FwErrorCode.HeaterTemperatureSensorError:
                     errorCode = ErrorCode.TemperatureSensorError;
                     break;
 
-                case 99:
+                case FwErrorCode.ErrorCodeNotManageableWithStarProtocol:
                     {
                         int threeDigitsErrorCode = GetThreeDigitsErrorCode(communication);
                         return MapHhs3GFwErrorCode(communication, threeDigitsErrorCode);
                     }
-                case 103:
+                case FwErrorCode.PlateLockDriveInstallationFailed:
                     errorCode = ErrorCode.PlateLockDriveInstallationFailed;
                     break;
-                case 113:
+                case FwErrorCode.ShakerInstallationFailed:
                     errorCode = ErrorCode.ShakerInstallationFailed;
                     break;
-                case 117:
+                case FwErrorCode.ShakerSpeedIsTooHigh:
                     errorCode = ErrorCode.ShakerSpeedIsTooHigh;
                     break;
-                case 114:
+                case FwErrorCode.ShakerCommunicationTimeout:
                     errorCode = ErrorCode.ShakerCommunicationTimeout;
                     break;
-                case 116:
+                case FwErrorCode.ShakerGSensorAreNotAvailable:
                     errorCode = ErrorCode.ShakerGSensorAreNotAvailable;
                     break;
-                case 125:
+                case FwErrorCode.HeaterInstallationFailed:
                     errorCode = ErrorCode.HeaterInstallationFailed;
                     break;
-                case 126:
+                case FwErrorCode.HeaterCommunicationTimeoutError:
                     errorCode = ErrorCode.HeaterCommunicationTimeout;
                     break;
-                case 98:
+                case FwErrorCode.TimeoutError:
                     errorCode = ErrorCode.CommandTimeoutError;
                     break;
                 default:

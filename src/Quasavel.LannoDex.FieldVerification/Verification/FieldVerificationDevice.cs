@@ -154,7 +154,7 @@ namespace Quasavel.LannoDex.FieldVerification.Verification
                 var verificationDatesList = new List<DateTime> { SimulationConstants.LastVerificationDate };
                 var verificationStatusList = new List<int> { 1 };
                 var verificationTemperaturesList = new List<double> { SimulationConstants.LastVerificationTemperature };
-                var verificationOrbitList = new List<double> { 2.0 };
+                var verificationOrbitList = new List<double> { SimulationConstants.TargetOrbitInMm };
 
                 if (FieldVerificationSteps != null && FieldVerificationSteps.All(s => s.VerificationStepStatus.StepFinished))
                 {

@@ -48,7 +48,7 @@ namespace Quasavel.LannoDex.FieldVerification.Verification.Workflow.Steps
                 ControlledHeatingData.TemperatureValuesSensor1 = SimulationConstants.ControlledHeatingTemperatureValuesSensor1;
                 ControlledHeatingData.TemperatureValuesSensor2 = SimulationConstants.ControlledHeatingTemperatureValuesSensor2;
 
-                Thread.Sleep(5000);
+                Thread.Sleep(SimulationConstants.StepTime);
                 return;
             }
 

@@ -36,7 +36,7 @@ namespace Quasavel.LannoDex.FieldVerification.Verification.Workflow.Steps
 
             if(isSimulated)
             {
-                Thread.Sleep(5000);
+                Thread.Sleep(SimulationConstants.StepTime);
                 VerificationStepStatus.Result = VerificationResult.Passed;
                 return;
             }

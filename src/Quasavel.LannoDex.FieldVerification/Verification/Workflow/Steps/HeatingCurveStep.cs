@@ -48,7 +48,7 @@ namespace Quasavel.LannoDex.FieldVerification.Verification.Workflow.Steps
                 HeatingCurveData.TemperatureValuesSensor2 = SimulationConstants.HeatingCurveTemperatureValuesSensor2;
                 HeatingCurveData.ReferenceTemperatureValues = SimulationConstants.HeatingCurveTemperatureValuesReference;
 
-                Thread.Sleep(5000);
+                Thread.Sleep(SimulationConstants.StepTime);
                 return;
             }
 

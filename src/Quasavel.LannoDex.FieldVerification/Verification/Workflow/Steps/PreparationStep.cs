@@ -37,14 +37,14 @@ namespace Quasavel.LannoDex.FieldVerification.Verification.Workflow.Steps
 
             if(isSimulated)
             {
-                device.TemperatureSensor1SerialNumber = "1234";
-                device.TemperatureSensor2SerialNumber = "5678";
-                device.TargetOrbitInMm = 2;
-                device.PartNumber = "16661616";
-                device.SmartAdapterPartNumber = "10120567";
-                device.SmartAdapterSerialNumber = "561651616";
+                device.TemperatureSensor1SerialNumber = SimulationConstants.TemperatureSensor1SerialNumber;
+                device.TemperatureSensor2SerialNumber = SimulationConstants.TemperatureSensor2SerialNumber;
+                device.TargetOrbitInMm = SimulationConstants.TargetOrbitInMm;
+                device.PartNumber = SimulationConstants.PartNumber;
+                device.SmartAdapterPartNumber = SimulationConstants.SmartAdapterPartNumber;
+                device.SmartAdapterSerialNumber = SimulationConstants.SmartAdapterSerialNumber.ToString(CultureInfo.InvariantCulture);
 
-                Thread.Sleep(5000);
+                Thread.Sleep(SimulationConstants.StepTime);
                 VerificationStepStatus.Result = VerificationResult.Passed;
                 return;
             }

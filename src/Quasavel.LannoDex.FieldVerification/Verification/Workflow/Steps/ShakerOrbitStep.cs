@@ -54,11 +54,11 @@ namespace Quasavel.LannoDex.FieldVerification.Verification.Workflow.Steps
         {
             if (isSimulated)
             {
-                ShakerOrbitData.MeasuredOrbitInMmSensor1Xaxis = 2.1;
-                ShakerOrbitData.MeasuredOrbitInMmSensor1Yaxis = 2.1;
-                ShakerOrbitData.MeasuredOrbitInMmSensor2Xaxis = 2.1;
-                ShakerOrbitData.MeasuredOrbitInMmSensor2Yaxis = 2.1;
-                System.Threading.Thread.Sleep(5000);
+                ShakerOrbitData.MeasuredOrbitInMmSensor1Xaxis = SimulationConstants.MeasuredOrbitInMm;
+                ShakerOrbitData.MeasuredOrbitInMmSensor1Yaxis = SimulationConstants.MeasuredOrbitInMm;
+                ShakerOrbitData.MeasuredOrbitInMmSensor2Xaxis = SimulationConstants.MeasuredOrbitInMm;
+                ShakerOrbitData.MeasuredOrbitInMmSensor2Yaxis = SimulationConstants.MeasuredOrbitInMm;
+                System.Threading.Thread.Sleep(SimulationConstants.StepTime);
             }
             else
             {

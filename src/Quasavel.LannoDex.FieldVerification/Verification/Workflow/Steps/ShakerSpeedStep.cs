@@ -38,7 +38,7 @@ namespace Quasavel.LannoDex.FieldVerification.Verification.Workflow.Steps
             if (isSimulated)
             {
                 ShakerSpeedData.MeasuredFrequenciesInRpm = SimulationConstants.MeasuredFrequenciesInRpm;
-                System.Threading.Thread.Sleep(5000);
+                System.Threading.Thread.Sleep(SimulationConstants.StepTime);
             }
             else
             {

@@ -7,7 +7,7 @@ using Xunit;
 namespace Quasavel.LannoDex.Tests
 {
     /// <summary>
-    /// Job 4: abort of a running verification.
+    /// Abort of a running verification.
     /// </summary>
     public class AbortedVerificationTests
     {

@@ -7,7 +7,7 @@ using Xunit;
 namespace Quasavel.LannoDex.Tests
 {
     /// <summary>
-    /// Jobs 3 and 10: device queries through the COM class, their error paths, and periphery-box devices.
+    /// Device queries through the COM class, their error paths, and periphery-box devices.
     /// </summary>
     public class DeviceQueryTests
     {

@@ -5,7 +5,7 @@ using Xunit;
 namespace Quasavel.LannoDex.Tests
 {
     /// <summary>
-    /// Job 2: a field verification against a device (the stand-in) through the COM class and StarCommunicationByEvent.
+    /// A field verification against a device (the stand-in) through the COM class and StarCommunicationByEvent.
     /// </summary>
     public class DeviceVerificationTests
     {

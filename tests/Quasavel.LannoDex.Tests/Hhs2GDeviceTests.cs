@@ -5,7 +5,7 @@ using Xunit;
 namespace Quasavel.LannoDex.Tests
 {
     /// <summary>
-    /// Job 9: the HHS 2G device library, Star and Xrp, protocol detection over USB.
+    /// The HHS 2G device library, Star and Xrp, protocol detection over USB.
     /// </summary>
     public class Hhs2GDeviceTests
     {

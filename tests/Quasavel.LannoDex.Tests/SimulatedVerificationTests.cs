@@ -7,7 +7,7 @@ using Xunit;
 namespace Quasavel.LannoDex.Tests
 {
     /// <summary>
-    /// Jobs 1 and 5: a field verification in simulation mode through the COM class, and the report of that run.
+    /// A field verification in simulation mode through the COM class, and the report of that run.
     /// </summary>
     public class SimulatedVerificationTests : IClassFixture<SimulatedVerificationTests.FinishedRun>
     {

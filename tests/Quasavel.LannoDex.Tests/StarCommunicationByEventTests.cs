@@ -8,7 +8,7 @@ using Xunit;
 namespace Quasavel.LannoDex.Tests
 {
     /// <summary>
-    /// Job 6: the VENUS bridge.
+    /// The VENUS bridge.
     /// </summary>
     public class StarCommunicationByEventTests
     {

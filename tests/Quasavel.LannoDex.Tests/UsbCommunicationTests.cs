@@ -6,7 +6,7 @@ using Xunit;
 namespace Quasavel.LannoDex.Tests
 {
     /// <summary>
-    /// Job 7: USB communication through the internal constructor that takes the CallaDex connection.
+    /// USB communication through the internal constructor that takes the CallaDex connection.
     /// </summary>
     public class UsbCommunicationTests
     {

@@ -24,8 +24,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs2G
         /// </returns>
         internal FwCommand InitializePlateLockDrive()
         {
-            FwCommand command = new FwCommand("LI", "");
-            return command;
+            return new FwCommand("LI", "");
         }
 
         /// <summary>
@@ -58,26 +57,22 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs2G
 
         internal FwCommand RequestHeatingUpState()
         {
-            FwCommand command = new FwCommand("QD", "");
-            return command;
+            return new FwCommand("QD", "");
         }
 
         internal FwCommand RequestTemperatureErrorNumber()
         {
-            FwCommand command = new FwCommand("QE", "");
-            return command;
+            return new FwCommand("QE", "");
         }
 
         internal FwCommand RequestTechnicalStatus()
         {
-            FwCommand command = new FwCommand("QT", "");
-            return command;
+            return new FwCommand("QT", "");
         }
 
         internal FwCommand RequestConfigurationOfHeaterShaker()
         {
-            FwCommand command = new FwCommand("QU", "");
-            return command;
+            return new FwCommand("QU", "");
         }
 
         /// <summary>
@@ -88,14 +83,12 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs2G
         /// </returns>
         internal FwCommand RequestInitializeStatus()
         {
-            FwCommand command = new FwCommand("QW", "");
-            return command;
+            return new FwCommand("QW", "");
         }
 
         internal FwCommand RequestTemperatureControlData()
         {
-            FwCommand command = new FwCommand("QC", "");
-            return command;
+            return new FwCommand("QC", "");
         }
 
         internal FwCommand RequestPlateLockDrivePredefinedPosition()
@@ -108,8 +101,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs2G
 
         internal FwCommand RequestMovingStateShakerDrive()
         {
-            FwCommand command = new FwCommand("RD", "");
-            return command;
+            return new FwCommand("RD", "");
         }
 
         /// <summary>
@@ -120,20 +112,17 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs2G
         /// </returns>
         internal FwCommand RequestFirmwareVersion()
         {
-            FwCommand command = new FwCommand("RF", "");
-            return command;
+            return new FwCommand("RF", "");
         }
 
         internal FwCommand RequestRotationSpeed()
         {
-            FwCommand command = new FwCommand("RR", "");
-            return command;
+            return new FwCommand("RR", "");
         }
 
         internal FwCommand RequestActualTemperature()
         {
-            FwCommand command = new FwCommand("RT", "");
-            return command;
+            return new FwCommand("RT", "");
         }
 
         internal FwCommand StartShakerDrive(int rotationDirection, int maxSpeed, int? acceleration = null )
@@ -152,8 +141,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs2G
 
         internal FwCommand StopShakerDrive()
         {
-            FwCommand command = new FwCommand("SC", "");
-            return command;
+            return new FwCommand("SC", "");
         }
 
         /// <summary>
@@ -164,8 +152,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs2G
         /// </returns>
         internal FwCommand InitializeShakerDrive()
         {
-            FwCommand command = new FwCommand("SI", "");
-            return command;
+            return new FwCommand("SI", "");
         }
 
         internal FwCommand StartShakerDriveTimed(int duration, int rotationDirection, int maxSpeed, int? acceleration = null)
@@ -185,8 +172,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs2G
 
         internal FwCommand WaitUntilShakerDriveIsStopped()
         {
-            FwCommand command = new FwCommand("SW", "");
-            return command;
+            return new FwCommand("SW", "");
         }
 
         internal FwCommand StartTemperatureController(int targetTemperature,
@@ -217,14 +203,12 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs2G
 
         internal FwCommand SwitchOffTemperatureController()
         {
-            FwCommand command = new FwCommand("TO", "");
-            return command;
+            return new FwCommand("TO", "");
         }
 
         internal FwCommand WaitUntilTargetTemperatureIsReached()
         {
-            FwCommand command = new FwCommand("TW", "");
-            return command;
+            return new FwCommand("TW", "");
         }
 
         /// <summary>
@@ -232,8 +216,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs2G
         /// </summary>
         internal FwCommand StartTemperatureRecording()
         {
-            FwCommand command = new FwCommand("BR", "");
-            return command;
+            return new FwCommand("BR", "");
         }
 
         /// <summary>
@@ -252,8 +235,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs2G
         /// </summary>
         internal FwCommand StopTemperatureRecording()
         {
-            FwCommand command = new FwCommand("BS", "");
-            return command;
+            return new FwCommand("BS", "");
         }
 
         /// <summary>
@@ -261,8 +243,7 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs2G
         /// </summary>
         internal FwCommand RequestTemperatureRecordingParameter()
         {
-            FwCommand command = new FwCommand("RB", "");
-            return command;
+            return new FwCommand("RB", "");
         }
     }
 }

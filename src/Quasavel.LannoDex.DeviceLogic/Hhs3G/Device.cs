@@ -23,9 +23,9 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs3G
         private const int NumberOfTemperatureValuesSmartAdapter = 121;
         private const string DefaultVerificationDate = "yyMMddHHmm";
 
-        private const int FwErrorShakerNotInitialized = 110;
-        private const int FwErrorShakerStepLoss = 112;
-        private const int FwErrorGeneralNoReason = 130;
+        private const int FwErrorShakerNotInitialized = (int)FwErrorCode.ShakerDriveIsNotInitialized;
+        private const int FwErrorShakerStepLoss = (int)FwErrorCode.ShakerDriveMovementFailed;
+        private const int FwErrorGeneralNoReason = (int)FwErrorCode.UnknownFirmwareError;
 
         private const int RecorderFrameIndexHeaterShaker = 30;
         private const int RecorderFrameIndexTemperatureSensor1 = 21;

@@ -33,6 +33,16 @@ namespace Quasavel.LannoDex.Tests
             Assert.Equal(response, answer);
         }
 
+        [Theory]
+        [InlineData("RTer32", "RRrr0")]
+        [InlineData("RTrt220 221", "RRer32")]
+        public void MonitorStatusPassesOnTheFirmwareErrorOfTheTemperatureOrSpeedRead(string temperature, string speed)
+        {
+            var communication = new TableCommunication().Answer("T1QD", "QDqd0").Answer("T1RT", temperature).Answer("T1RR", speed);
+
+            Assert.Equal(ErrorCode.RangeError, new Device(1, 1).GetMonitorStatus(communication, 10, out _));
+        }
+
         [Fact]
         public void StarAndXrpDevicesEachKeepTheirOwnProtocol()
         {

@@ -61,6 +61,24 @@ namespace Quasavel.LannoDex.Tests
             Assert.Equal(expected, new Device(1, 1).ValidateDeviceGeneration(communication));
         }
 
+        [Theory]
+        [InlineData("VTer30", "VRvr0000")]
+        [InlineData("VTvt0250 0250", "VRer30")]
+        public void MonitorStatusPassesOnTheFirmwareErrorOfTheTemperatureOrSpeedRead(string temperature, string speed)
+        {
+            var communication = new TableCommunication().Answer("T1VC", "VCvc0 0 0000 0 000").Answer("T1VT", temperature).Answer("T1VR", speed);
+
+            Assert.Equal(ErrorCode.CommandError, new Device(1, 1).GetMonitorStatus(communication, 10, out _));
+        }
+
+        [Fact]
+        public void UnreadableShakerSpeedIsAParameterError()
+        {
+            var communication = new TableCommunication().Answer("T1VR", "VR");
+
+            Assert.Equal(ErrorCode.ParameterError, new Device(1, 1).GetShakerSpeed(communication, out _));
+        }
+
         [Fact]
         public void VerificationDataWrittenIsReadBackNewestFirst()
         {

@@ -489,6 +489,11 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs2G
             {
                 return MapHhs2GFwErrorCode(error.FwResponse.ErrorCode);
             }
+            catch (ParameterNotExtractableException error)
+            {
+                this.OnTraceMessage(new TraceMessageEventArgs(error.Message));
+                return ErrorCode.ParameterError;
+            }
 
             return ErrorCode.NoError;
         }
@@ -999,7 +1004,12 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs2G
                 if (heatingUpState == 0)
                 {
                     // Heating is done or currently no heating required
-                    this.GetTemperature(communication, out var actualTemperature);
+                    var temperatureErrorCode = this.GetTemperature(communication, out var actualTemperature);
+                    if (temperatureErrorCode != ErrorCode.NoError)
+                    {
+                        return temperatureErrorCode;
+                    }
+
                     if ((actualTemperature * 10 > (this.TemperatureControllerTargetTemperature - this.TemperatureControllerSupervisionTolerance) && actualTemperature * 10 < (this.TemperatureControllerTargetTemperature + this.TemperatureControllerSupervisionTolerance)) || this.TemperatureControllerTargetTemperature == 0)
                     {
                         monitorTemperatureResult = true;
@@ -1013,7 +1023,12 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs2G
                     monitorTemperatureResult = true;
                 }
 
-                this.GetShakerSpeed(communication, out var actualShakingSpeed);
+                var shakerSpeedErrorCode = this.GetShakerSpeed(communication, out var actualShakingSpeed);
+                if (shakerSpeedErrorCode != ErrorCode.NoError)
+                {
+                    return shakerSpeedErrorCode;
+                }
+
                 if ((actualShakingSpeed >= (this.ShakerDriveTargetShakingSpeed - shakingTolerance) && actualShakingSpeed <= (this.ShakerDriveTargetShakingSpeed + shakingTolerance)) || this.ShakerDriveTargetShakingSpeed == 0)
                 {
                     monitorShakingResult = true;

@@ -533,6 +533,11 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs3G
             {
                 return MapHhs3GFwErrorCode(communication, exception.FwResponse.ErrorCode);
             }
+            catch (ParameterNotExtractableException exception)
+            {
+                OnTraceMessage(new TraceMessageEventArgs(exception.Message));
+                return ErrorCode.ParameterError;
+            }
 
             return ErrorCode.NoError;
         }
@@ -999,7 +1004,11 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs3G
 
                 if (heaterPermission == 0)
                 {
-                    GetTemperature(communication, out double temperature);
+                    ErrorCode temperatureErrorCode = GetTemperature(communication, out double temperature);
+                    if (temperatureErrorCode != ErrorCode.NoError)
+                    {
+                        return temperatureErrorCode;
+                    }
 
                     if ((temperature * 10 > (TemperatureControllerTargetTemperature - TemperatureControllerSupervisionTolerance) &&
                         temperature * 10 < (TemperatureControllerTargetTemperature + TemperatureControllerSupervisionTolerance)) ||
@@ -1018,7 +1027,11 @@ namespace Quasavel.LannoDex.DeviceLogic.Hhs3G
                 }
 
                 //// shaking speed
-                GetShakerSpeed(communication, out int actualShakingSpeed);
+                ErrorCode shakerSpeedErrorCode = GetShakerSpeed(communication, out int actualShakingSpeed);
+                if (shakerSpeedErrorCode != ErrorCode.NoError)
+                {
+                    return shakerSpeedErrorCode;
+                }
 
                 if ((actualShakingSpeed >= (ShakerDriveTargetShakingSpeed - shakingTolerance) &&
                     actualShakingSpeed <= (ShakerDriveTargetShakingSpeed + shakingTolerance)) ||

@@ -90,7 +90,16 @@ namespace Quasavel.LannoDex.UsbCommunication
                 if(!_usbConnections.ContainsKey(serialNumber))
                 {
                     var connection = (CallaDex.IUSB)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("CBC84177-F68B-4957-A560-DF25992FCEEB")));
-                    connection.InitObject(prodId, serialNumber);
+                    try
+                    {
+                        connection.InitObject(prodId, serialNumber);
+                    }
+                    catch
+                    {
+                        System.Runtime.InteropServices.Marshal.ReleaseComObject(connection);
+                        throw;
+                    }
+
                     _usbConnections[serialNumber] = new UsbConnection(connection);
                 }
                 else

@@ -1,7 +1,11 @@
 using System;
 using System.Collections.Concurrent;
+using System.Linq;
 using Microsoft.Extensions.Logging.Abstractions;
+using Quasavel.LannoDex.FieldVerification.Data.Exception;
 using Quasavel.LannoDex.FieldVerification.Enumerations;
+using Quasavel.LannoDex.Stubs;
+using Quasavel.LannoDex.VenusCommunication;
 using Xunit;
 
 namespace Quasavel.LannoDex.Tests
@@ -72,6 +76,29 @@ namespace Quasavel.LannoDex.Tests
 
             Assert.True(abortedRuns.TryTake(out VerificationReturnCode returnCode, TimeSpan.FromMinutes(1)));
             Assert.Equal(VerificationReturnCode.UnexpectedError, returnCode);
+        }
+
+        [Fact]
+        public void ARunWhoseShakerSpeedCannotBeReadAbortsAndItsStatusKeepsThatError()
+        {
+            //// neither the shaker speed can be read nor, after that, the shaker stopped
+            var device = new Hhs3GDeviceStandIn("HHS3G0001");
+            var communication = new StarCommunicationByEvent();
+            communication.OnFirmwareCommandSend += (command, parameterString) => communication.SetResponse(
+                command.EndsWith("VR") || command.EndsWith("SC") ? "er30" : device.Answer(command, parameterString));
+            var verification = new FieldVerification.Verification.FieldVerification(NullLogger.Instance);
+            var abortedRuns = new BlockingCollection<VerificationReturnCode>();
+            verification.VerificationAborted += (sender, e) => abortedRuns.Add(e.VerificationReturnCode);
+            verification.Initialize("Test instrument", "INST0001", "VENUS 6.2", "Lab 1", 22.5, "Operator", "Test", false);
+            int deviceNumber = verification.AddHhsDevice(communication, 1, "");
+            verification.SetVerificationTemperatureForDevice(deviceNumber, 70);
+
+            verification.StartVerification(new[] { deviceNumber });
+
+            Assert.True(abortedRuns.TryTake(out VerificationReturnCode returnCode, TimeSpan.FromMinutes(1)));
+            Assert.Equal(VerificationReturnCode.UnexpectedError, returnCode);
+            var speedStep = verification.Status.Hhs3GVerificationStatus[0].Steps.Single(step => step.Step == VerificationStep.ShakerSpeedTest);
+            Assert.Equal("GetShakerSpeed", Assert.IsType<DeviceFunctionCallNotSuccessfulException>(speedStep.Exception).FunctionName);
         }
 
         private static void StartSimulatedRun(FieldVerification.Verification.FieldVerification verification)

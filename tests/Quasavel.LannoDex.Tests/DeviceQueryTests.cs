@@ -40,6 +40,25 @@ namespace Quasavel.LannoDex.Tests
         }
 
         [Fact]
+        public void ADeviceAddedAfterARunOfSomeDevicesGetsANumberOfItsOwn()
+        {
+            var verification = Venus.Initialize(1);
+            var deviceNumbers = new int[3];
+            for (int node = 1; node <= 3; node++)
+            {
+                verification.AddHhsDevice("T" + node, "", new TableCommunication(), out deviceNumbers[node - 1]);
+                verification.SetHhsVerificationTemperature(deviceNumbers[node - 1], 70);
+            }
+
+            verification.StartVerification(deviceNumbers.Skip(1).ToArray());
+            verification.AddHhsDevice("T4", "", new TableCommunication(), out int deviceNumber);
+            verification.GetHhsSerialNumber(deviceNumber, out string serialNumber);
+            verification.AbortVerification();
+
+            Assert.Equal((4, "sim_4"), (deviceNumber, serialNumber));
+        }
+
+        [Fact]
         public void PeripheryBoxDeviceIsAddedWithTheGivenCommunication()
         {
             string emptyFields = string.Concat(Enumerable.Repeat(" \"0\"", 19));

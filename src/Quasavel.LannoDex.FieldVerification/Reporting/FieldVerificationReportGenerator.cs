@@ -346,7 +346,7 @@ namespace Quasavel.LannoDex.FieldVerification.Reporting
 
             var firstRow = table.AddRow();
             firstRow.Cells[0].AddParagraph("Process Status:");
-            firstRow.Cells[1].AddParagraph(result.TestResult).Style = "VerificationResultsTableEntryPassedStyle";
+            firstRow.Cells[1].AddParagraph(result.TestResult).Style = result.TestResultPassed ? "VerificationResultsTableEntryPassedStyle" : "VerificationResultsTableEntryFailedStyle";
 
             return table;
         }

@@ -76,7 +76,7 @@ namespace Quasavel.LannoDex.FieldVerification.Verification
             LogStart();
             CheckInitialization();
 
-            int deviceNumber = _fieldVerificationDevices.Count + 1;
+            int deviceNumber = _fieldVerificationDevices.Select(device => device.DeviceNumber).DefaultIfEmpty().Max() + 1;
 
             FieldVerificationDevice fieldVerificationDevice;
 

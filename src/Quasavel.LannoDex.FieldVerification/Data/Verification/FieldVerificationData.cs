@@ -222,7 +222,7 @@ namespace Quasavel.LannoDex.FieldVerification.Data.Verification
         public System.Exception Exception { get; internal set; }
         public object Clone()
         {
-            return new VerificationStepStatus(Status, Step, TimeStarted, TimeFinished, StepFinished, Result);
+            return new VerificationStepStatus(Status, Step, TimeStarted, TimeFinished, StepFinished, Result) { Exception = Exception };
         }
         public VerificationResult Result
         {

@@ -58,10 +58,13 @@ namespace Quasavel.LannoDex.FieldVerification.Verification.Workflow.Steps
                         System.Threading.Thread.Sleep(1000);
                     }
                 }
-                finally
+                catch
                 {
-                    CheckDeviceErrorCode("StopShaker", device.StopShaker(device.Communication));
+                    device.StopShaker(device.Communication);
+                    throw;
                 }
+
+                CheckDeviceErrorCode("StopShaker", device.StopShaker(device.Communication));
 
                 ShakerSpeedData.MeasuredFrequenciesInRpm = measuredFrequenciesInRpm;
             }

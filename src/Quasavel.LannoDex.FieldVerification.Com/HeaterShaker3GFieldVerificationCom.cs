@@ -48,7 +48,7 @@ namespace Quasavel.LannoDex.FieldVerification.Com
             string reasonOfVerification, double ambientTemperatureDegreeCelsius, int simulate)
         {
             _LogStart();
-            ComClassLogger logger = new ComClassLogger(this.OnTraceMessage);
+            ComClassLogger logger = new ComClassLogger(this.TraceMessage);
             _fieldVerification = new FieldVerification.Verification.FieldVerification(logger);
             _fieldVerification.Initialize(instrumentName, instrumentSerialNumber, userSoftwareVersion, location, ambientTemperatureDegreeCelsius, operatorName,
                 reasonOfVerification, simulate == 1);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Quasavel.LannoDex.FieldVerification.Com;
 using Quasavel.LannoDex.Stubs;
@@ -56,6 +57,18 @@ namespace Quasavel.LannoDex.Tests
             verification.AbortVerification();
 
             Assert.Equal((4, "sim_4"), (deviceNumber, serialNumber));
+        }
+
+        [Fact]
+        public void TraceMessagesReachAHandlerAttachedAfterInitialize()
+        {
+            var verification = Venus.Initialize(1);
+            var messages = new List<string>();
+            verification.OnTraceMessage += messages.Add;
+
+            verification.AddHhsDevice("T1", "", new TableCommunication(), out _);
+
+            Assert.Contains("Information: Adding HHS connected to TCC port.", messages);
         }
 
         [Fact]
